@@ -387,7 +387,7 @@ public class GameColor : MonoBehaviour {
 	}
 
 	private void aggiornapartita() {
-		string url = "http://brainness.example/BRAINNESS/aggiornapartita.php";
+		string url = "http://game-server.example/BRAINNESS/aggiornapartita.php";
 		string datiufull = string.Empty;
 		for (int i = 0; i < dati.Count; i++) {
 			datiufull = datiufull + dati [i] + ";";

@@ -461,7 +461,7 @@ public class GameMemory : MonoBehaviour
 	//STEP FINALE NUMERI CALCOLO
 	void aggiornapartita()
 	{
-		string link = "http://scores.example/BRAINNESS/aggiornapartita.php";
+		string link = "http://game-server.example/BRAINNESS/aggiornapartita.php";
 		string numeri = string.Empty;
 		for (int i = 0; i < dati.Count; i++) {
 			numeri = numeri + dati [i] + ";";

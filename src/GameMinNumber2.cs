@@ -379,7 +379,7 @@ public class GameMinNumber2 : MonoBehaviour
 
     void aggiornapartita()
     {
-        string url = "http://game-server.example/aggiornapartita.php";
+        string url = "http://game-server.example/BRAINNESS/aggiornapartita.php";
         string datisend = string.Empty;
         for (int i = 0; i < dati.Count; i++)
         {
