@@ -179,7 +179,7 @@ public class GameConsole
         sb.Append(' ', depth * 2).Append(o.name);
         foreach (Text t in o.GetComponents<Text>())
         {
-            sb.Append(" \"").Append(t.text).Append('"');
+            sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
             if (t.colorSet)
             {
                 sb.Append(" (").Append(ColorName(t.color)).Append(')');

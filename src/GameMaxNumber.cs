@@ -293,6 +293,7 @@ public class GameMaxNumber : MonoBehaviour {
         {
             cont = 0;
             turn = 2;
+            numlist.Clear();
             if ((int.Parse(punti.text) - (100 * moltiplier)) > 0)
             {
                 punti.text = (int.Parse(punti.text) - (100 * moltiplier)).ToString();

@@ -275,6 +275,7 @@ public class GameMinNumber2 : MonoBehaviour
         {
             cont = 0;
             turn = 2;
+            numlist.Clear();
             if ((int.Parse(punti.text) - 100) > 0)
             {
                 punti.text = (int.Parse(punti.text) - (100 * moltiplier)).ToString();

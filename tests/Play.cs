@@ -1,4 +1,5 @@
 // Drives the player as a user does: its scene table and its console, from a new device and an empty server.
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -49,6 +50,30 @@ public class Play
     public static string Server(string page, params string[] fields)
     {
         return GameServer.Answer(page, Enumerable.Range(0, fields.Length / 2).ToDictionary(i => fields[2 * i], i => fields[2 * i + 1]));
+    }
+
+    // The server's profile of the user on this device: email, punti, monete, gemme, cuori, chiavi, locked.
+    public static string[] Profile()
+    {
+        return Server("getuserdata", "id", PlayerPrefs.GetString("id"), "pass", PlayerPrefs.GetString("pass")).Split(',').Skip(1).ToArray();
+    }
+
+    // The texts of an object's children by name.
+    public static Dictionary<string, string> Texts(GameObject o)
+    {
+        return o.GetComponentsInChildren<Text>().ToDictionary(t => t.name, t => t.text);
+    }
+
+    // Home's online play, skipping games until that one comes up; now in its scene.
+    public void Online(string game)
+    {
+        Do("press PlayClick", "wait 5");
+        while (T("gametxt").text != game)
+        {
+            Do("press skipgame");
+        }
+        Do("wait 3");
+        Assert.StartsWith("Game", Engine.scene);
     }
 
     // A new user registered from Login, now on Home with the avatar saved.
