@@ -100,33 +100,18 @@ public class GameConsole
         return answer;
     }
 
-    // The first Text, Button… of that name among the open scene's objects, shown or not.
+    // The nearest Text, Button… of that name among the open scene's objects, shown or not.
     public static T Find<T>(string name)
     {
-        foreach (GameObject root in Engine.Roots())
+        List<GameObject> level = Engine.Roots().ToList();
+        while (level.Count > 0)
         {
-            T found = Find<T>(root, name);
+            GameObject found = level.FirstOrDefault(o => o.name == name && o.GetComponent<T>() != null);
             if (found != null)
             {
-                return found;
+                return found.GetComponent<T>();
             }
-        }
-        return default(T);
-    }
-
-    static T Find<T>(GameObject o, string name)
-    {
-        if (o.name == name && o.GetComponent<T>() != null)
-        {
-            return o.GetComponent<T>();
-        }
-        foreach (Transform child in o.transform)
-        {
-            T found = Find<T>(child.gameObject, name);
-            if (found != null)
-            {
-                return found;
-            }
+            level = level.SelectMany(o => o.transform.Cast<Transform>().Select(t => t.gameObject)).ToList();
         }
         return default(T);
     }

@@ -97,7 +97,7 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        // Itself first, then its children depth first; active objects only.
+        // Itself first, then its children depth first; objects set inactive, and what they hold, are left out.
         public T GetComponentInChildren<T>()
         {
             T[] all = GetComponentsInChildren<T>();
@@ -107,7 +107,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>();
-            if (activeInHierarchy)
+            if (activeSelf)
             {
                 Collect(found);
             }
