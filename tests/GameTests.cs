@@ -55,7 +55,11 @@ public class GameTests
     {
         Play p = new Play();
         p.Register("ANNA");
-        p.Do("load GameSum", "press closetutorialpanel");
+        Play.Server("updatevite", "id", PlayerPrefs.GetString("id"), "cuori", "9");
+        p.Do("load Home", "load GameSum", "press updatevite");
+        Assert.Equal("10", Play.Profile()[4]);
+        p.Do("press updatevite", "press closetutorialpanel");
+        Assert.Equal("10", Play.Profile()[4]);
         Write(p, int.Parse(Calculated(FirstCalc())));
         Assert.Equal("100", Play.T("punti").text);
         p.Do("press writenumber9", "press writenumber9", "press checkvalue");

@@ -30,6 +30,9 @@ public class HomeTests
         SetProfile("2500", "700", "90", "9", "3");
         p.Do("wait 20");
         Assert.Equal(new[] { "2500", "700", "90", "9", "3", "3" }, new[] { "punti", "monete", "gemme", "cuori", "key", "level" }.Select(n => Play.T(n).text));
+        PlayerPrefs.SetString("pass", "WRONG");
+        p.Do("wait 20");
+        Assert.Equal("Login", Engine.scene);
     }
 
     [Fact]
