@@ -132,7 +132,8 @@ public class GameConsole
                     continue;
                 }
                 ParameterInfo[] ps = m.GetParameters();
-                if (ps.Length > 1 || (ps.Length == 1 && args.Length < 2))
+                int number;
+                if (ps.Length > 1 || (ps.Length == 1 && (args.Length < 2 || (ps[0].ParameterType == typeof(int) && !int.TryParse(args[1], out number)))))
                 {
                     return args[0] + " takes " + string.Join(", ", ps.Select(p => p.ParameterType.Name + " " + p.Name));
                 }
