@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float frameTime = 0.02f;
+        const float frameTime = 0.02f;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -20,7 +20,7 @@ namespace UnityEngine
         // The open scene's name.
         public static string scene { get; private set; }
 
-        public static double time
+        internal static double time
         {
             get { return frame * (double)frameTime; }
         }

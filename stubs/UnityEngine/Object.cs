@@ -189,11 +189,6 @@ namespace UnityEngine
             return gameObject.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return gameObject.GetComponentsInChildren<T>();
-        }
-
         internal virtual Component CopyFor(GameObject target)
         {
             Component c = (Component)MemberwiseClone();
