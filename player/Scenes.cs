@@ -4,6 +4,7 @@
 // start inactive, like the panels the code opens), then the values that the scene sets.
 using System;
 using System.Linq;
+using System.Numerics;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -91,8 +92,7 @@ public static class Scenes
         Child(number, "Text", true, typeof(Text));
         s.GetType().GetField(number.name).SetValue(s, number);
         s.GetType().GetField("panel").SetValue(s, Child(s.gameObject, "Panel", true));
-        Fill(s);
-        Text(s, "punti").text = "0";
+        Counters(s);
     }
 
     static void Colors()
@@ -103,8 +103,7 @@ public static class Scenes
         s.colordiffarray = Enumerable.Range(0, 14).Select(i => new Color(i / 13f, 1 - i / 13f, 0.6f)).ToArray();
         s.color = Prefab("color", typeof(Image), typeof(Button));
         s.panel = Child(s.gameObject, "Panel", true, typeof(GridLayoutGroup));
-        Fill(s);
-        s.punti.text = "0";
+        Counters(s);
     }
 
     static void Memory()
@@ -115,8 +114,7 @@ public static class Scenes
         Child(s.card, "img", true, typeof(Image)).GetComponent<Image>().sprite = s.backcard;
         s.panel = Child(s.gameObject, "Panel", true, typeof(GridLayoutGroup));
         s.avatararray.AddRange(Sprites("avatar", 10));
-        Fill(s);
-        s.punti.text = "0";
+        Counters(s);
     }
 
     static void Sudoku()
@@ -137,7 +135,8 @@ public static class Scenes
         Fill(s);
     }
 
-    // Ten puzzles with that many givens: one valid solved grid with its digits relabelled.
+    // Ten puzzles with that many givens: one valid solved grid with its digits relabelled, its cells emptied
+    // in a random order, each kept empty only while the puzzle still has exactly one solution.
     static string[] Puzzles(int givens, int seed, out string[] solutions)
     {
         string[] puzzles = new string[10];
@@ -147,11 +146,70 @@ public static class Scenes
             System.Random random = new System.Random(seed + p);
             int[] digits = Enumerable.Range(1, 9).OrderBy(d => random.Next()).ToArray();
             int[] solved = Enumerable.Range(0, 81).Select(i => digits[(i / 9 * 3 + i / 27 + i % 9) % 9]).ToArray();
-            int[] shown = Enumerable.Range(0, 81).OrderBy(i => random.Next()).Take(givens).ToArray();
+            int[] puzzle = (int[])solved.Clone();
+            int shown = 81;
+            foreach (int i in Enumerable.Range(0, 81).OrderBy(i => random.Next()).ToArray())
+            {
+                if (shown == givens)
+                {
+                    break;
+                }
+                puzzle[i] = 0;
+                if (Solutions(puzzle) == 1)
+                {
+                    shown--;
+                }
+                else
+                {
+                    puzzle[i] = solved[i];
+                }
+            }
             solutions[p] = string.Join(",", solved);
-            puzzles[p] = string.Join(",", Enumerable.Range(0, 81).Select(i => shown.Contains(i) ? solved[i] : 0));
+            puzzles[p] = string.Join(",", puzzle);
         }
         return puzzles;
+    }
+
+    // How many solutions the grid has, counting no further than two; the empty cell with the fewest digits left goes first.
+    static int Solutions(int[] grid)
+    {
+        int cell = -1;
+        int options = 0;
+        int fewest = 10;
+        for (int i = 0; i < 81; i++)
+        {
+            if (grid[i] != 0)
+            {
+                continue;
+            }
+            int used = 0;
+            for (int k = 0; k < 9; k++)
+            {
+                used |= 1 << grid[i / 9 * 9 + k] | 1 << grid[k * 9 + i % 9] | 1 << grid[(i / 27 * 3 + k / 3) * 9 + i % 9 / 3 * 3 + k % 3];
+            }
+            int left = BitOperations.PopCount((uint)~used & 0x3FE);
+            if (left < fewest)
+            {
+                cell = i;
+                options = ~used;
+                fewest = left;
+            }
+        }
+        if (cell < 0)
+        {
+            return 1;
+        }
+        int count = 0;
+        for (int d = 1; d <= 9 && count < 2; d++)
+        {
+            if ((options >> d & 1) != 0)
+            {
+                grid[cell] = d;
+                count += Solutions(grid);
+                grid[cell] = 0;
+            }
+        }
+        return count;
     }
 
     static void BonusStage()
