@@ -98,7 +98,6 @@ public static class Scenes
     static void Colors()
     {
         GameColor s = Script<GameColor>("GameColor");
-        s.turn = 9;
         s.colorarray = Enumerable.Range(0, 14).Select(i => new Color(i / 13f, 1 - i / 13f, 0.5f)).ToArray();
         s.colordiffarray = Enumerable.Range(0, 14).Select(i => new Color(i / 13f, 1 - i / 13f, 0.6f)).ToArray();
         s.color = Prefab("color", typeof(Image), typeof(Button));

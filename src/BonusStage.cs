@@ -51,6 +51,11 @@ public class BonusStage : MonoBehaviour {
 		} else {
 			PlayerPrefs.SetInt ("nosound", 0);
 		}
+		if (nomusicint == 1) {
+			backmusic.Stop ();
+		} else {
+			backmusic.Play ();
+		}
 		if (PlayerPrefs.HasKey ("avat")) {
 			avat = PlayerPrefs.GetString ("avat");
 		}

@@ -131,7 +131,7 @@ public class Game : MonoBehaviour {
 			tutorialtxt.text = "GUIDA";
 			tutorialtxt2.text = "In questo gioco devi calcolare il risultato delle espressioni matematiche";
 		} else if (lang == "French"){
-			traintxt.text = "FORMACION";
+			traintxt.text = "FORMATION";
 			infotxt.text = "Calcule le resultat";
 			tutorialtxt.text = "TUTORIEL";
 			tutorialtxt2.text = "Dans ce jeu, vous devez calculer le resultat des expressions mathematiques";
@@ -332,7 +332,7 @@ public class Game : MonoBehaviour {
 		} else {
 			cuori = "10";
 		}
-		string url2 = "http://game-server.example/BRAINNESS/updatevite.php";
+		string url2 = "https://game-server.example/BRAINNESS/updatevite.php";
 		WWWForm form3 = new WWWForm();
 		form3.AddField("id", id);
 		form3.AddField("cuori", cuori);
@@ -352,7 +352,7 @@ public class Game : MonoBehaviour {
 	}
 
 	void aggiornapartita(){
-		string url = "http://game-server.example/BRAINNESS/aggiornapartita.php";
+		string url = "https://game-server.example/BRAINNESS/aggiornapartita.php";
 		WWWForm form = new WWWForm();
 		string dati2 = string.Empty;
 		for(int i = 0; i < dati.Count; i++){

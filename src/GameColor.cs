@@ -82,7 +82,7 @@ public class GameColor : MonoBehaviour {
     public Text tutorialtxt;
     public Text tutorialtxt2;
 
-    public int turn = 6;
+    public int turn = 9;
 	
 	// Use this for initialization
 	void Start () {
@@ -130,7 +130,7 @@ public class GameColor : MonoBehaviour {
 			tutorialtxt.text = "GUIDA";
 			tutorialtxt2.text = "In questo gioco devi selezionare il quadrato di colore diverso";
 		} else if (lang == "French"){
-			traintxt.text = "FORMACION";
+			traintxt.text = "FORMATION";
 			infotxt.text = "Sélectionnez une couleur différente";
 			
 			tutorialtxt.text = "TUTORIEL";
@@ -387,7 +387,7 @@ public class GameColor : MonoBehaviour {
 	}
 
 	private void aggiornapartita() {
-		string url = "http://game-server.example/BRAINNESS/aggiornapartita.php";
+		string url = "https://game-server.example/BRAINNESS/aggiornapartita.php";
 		string datiufull = string.Empty;
 		for (int i = 0; i < dati.Count; i++) {
 			datiufull = datiufull + dati [i] + ";";

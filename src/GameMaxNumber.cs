@@ -126,7 +126,7 @@ public class GameMaxNumber : MonoBehaviour {
 			tutorialtxt.text = "GUIDA";
 			tutorialtxt2.text = "In questo gioco devi premere sempre sul numero piu grande";
 		} else if (lang == "French"){
-			traintxt.text = "FORMACION";
+			traintxt.text = "FORMATION";
 			infotxt.text = "Appuyez sur le plus grand nombre";
 			tutorialtxt.text = "TUTORIEL";
 			tutorialtxt2.text = "Dans ce jeu, vous devez appuyer sur le plus grand nombre";
@@ -137,7 +137,7 @@ public class GameMaxNumber : MonoBehaviour {
 			tutorialtxt2.text = "En este juego tienes que pulsar siempre el numero mas grande";
 		} else if (lang == "German"){
 			traintxt.text = "AUSBILDUNG";
-			infotxt.text = "Premi il numero piu grande";
+			infotxt.text = "Hit die größte Zahl";
 			tutorialtxt.text = "TUTORIAL";
 			tutorialtxt2.text = "In diesem spiel mussen Sie immer auf der grobten zahl drucken";
 		} else {
@@ -382,7 +382,7 @@ public class GameMaxNumber : MonoBehaviour {
 	}
 
 	private void aggiornapartita() {
-		string url = "http://game-server.example/BRAINNESS/aggiornapartita.php";
+		string url = "https://game-server.example/BRAINNESS/aggiornapartita.php";
 		string datiufull = string.Empty;
 		for (int i = 0; i < dati.Count; i++) {
 			datiufull = datiufull + dati [i] + ";";

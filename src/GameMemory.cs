@@ -130,7 +130,7 @@ public class GameMemory : MonoBehaviour
 			tutorialtxt.text = "GUIDA";
             tutorialtxt2.text = "In questo gioco devi trovare le coppie di carte uguali";
 		} else if (lang == "French") {
-			traintxt.text = "FORMACION";
+			traintxt.text = "FORMATION";
 			infotxt.text = "Memoire";
 			tutorialtxt.text = "TUTORIEL";
             tutorialtxt2.text = "Dans ce jeu vous devez trouver les paires de cartes identiques";
@@ -293,6 +293,8 @@ public class GameMemory : MonoBehaviour
                 if (obj.name == prevcard.name)
                 {
                     Debug.Log("GIUSTA");
+                    obj.GetComponentInChildren<Button>().interactable = false;
+                    prevcard.GetComponentInChildren<Button>().interactable = false;
 
 
 
@@ -321,6 +323,7 @@ public class GameMemory : MonoBehaviour
                 else
                 {
                     Debug.Log("SBAGLIATA");
+                    sbagliato = sbagliato + 1;
                      
                     StartCoroutine(flipoutcard(obj)); 
                     StartCoroutine(flipoutcard(prevcard));
@@ -461,7 +464,7 @@ public class GameMemory : MonoBehaviour
 	//STEP FINALE NUMERI CALCOLO
 	void aggiornapartita()
 	{
-		string link = "http://game-server.example/BRAINNESS/aggiornapartita.php";
+		string link = "https://game-server.example/BRAINNESS/aggiornapartita.php";
 		string numeri = string.Empty;
 		for (int i = 0; i < dati.Count; i++) {
 			numeri = numeri + dati [i] + ";";

@@ -114,7 +114,7 @@ public class GameMinNumber : MonoBehaviour
 			tutorialtxt.text = "GUIDA";
 			tutorialtxt2.text = "In questo gioco devi sempre sottrarre il primo numero (-2), partendo dal secondo numero (107). Quindi, il risultato dell'esempio sara 105, poi 103, poi 101...";
 		} else if (lang == "French") {
-			traintxt.text = "FORMACION";
+			traintxt.text = "FORMATION";
 			infotxt.text = "Soustraire ce nombre";
 			tutorialtxt.text = "TUTORIEL";
 			tutorialtxt2.text = "Dans ce jeu, vous avez toujours à soustraire le premier numéro (-2), à partir du deuxième numéro (107). Par conséquent, le résultat de l'exemple sera 105, puis 103, puis 101...";
@@ -272,7 +272,7 @@ public class GameMinNumber : MonoBehaviour
 	//STEP FINALE NUMERI CALCOLO
 	void aggiornapartita()
 	{
-		string link = "http://game-server.example/BRAINNESS/aggiornapartita.php";
+		string link = "https://game-server.example/BRAINNESS/aggiornapartita.php";
 		string numeri = string.Empty;
 		for (int i = 0; i < dati.Count; i++) {
 			numeri = numeri + dati [i] + ";";

@@ -99,7 +99,7 @@ public class GameMinNumber2 : MonoBehaviour
         }
         else if (lang == "French")
         {
-            traintxt.text = "FORMACION";
+            traintxt.text = "FORMATION";
             infotxt.text = "Appuyez sur le plus petit nombre";
             tutorialtxt.text = "TUTORIEL";
             tutorialtxt2.text = "Dans ce jeu, vous devez toujours appuyer sur le plus petit nombre";
@@ -276,7 +276,7 @@ public class GameMinNumber2 : MonoBehaviour
             cont = 0;
             turn = 2;
             numlist.Clear();
-            if ((int.Parse(punti.text) - 100) > 0)
+            if ((int.Parse(punti.text) - (100 * moltiplier)) > 0)
             {
                 punti.text = (int.Parse(punti.text) - (100 * moltiplier)).ToString();
             }
@@ -380,7 +380,7 @@ public class GameMinNumber2 : MonoBehaviour
 
     void aggiornapartita()
     {
-        string url = "http://game-server.example/BRAINNESS/aggiornapartita.php";
+        string url = "https://game-server.example/BRAINNESS/aggiornapartita.php";
         string datisend = string.Empty;
         for (int i = 0; i < dati.Count; i++)
         {

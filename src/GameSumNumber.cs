@@ -95,7 +95,7 @@ public class GameSumNumber : MonoBehaviour
         }
         else if (lang == "French")
         {
-            traintxt.text = "FORMACION";
+            traintxt.text = "FORMATION";
             infotxt.text = "Somme le numéro suivant";
             tutorialtxt.text = "TUTORIEL";
             tutorialtxt2.text = "Dans ce jeu, vous devez toujours ajouter le premier numéro (6), à partir du deuxième numéro (4). Ainsi, le résultat de l'exemple sera de 10, puis 16, puis 22...";
@@ -119,7 +119,7 @@ public class GameSumNumber : MonoBehaviour
             traintxt.text = "TRAINING";
             infotxt.text = "Always sum following number";
             tutorialtxt.text = "TUTORIAL";
-            tutorialtxt2.text = "In this game you have always to sum first number (+6), starting from second number (4). So result will be 10, then 16, then 22...in this game you have always to sum first number (+6), starting from second number (4). So result will be 10, then 16, then 22...";
+            tutorialtxt2.text = "In this game you have always to sum first number (+6), starting from second number (4). So result will be 10, then 16, then 22...";
         }
 
         //ads
@@ -287,7 +287,7 @@ public class GameSumNumber : MonoBehaviour
 
     void aggiornapartita()
     {
-        string url = "http://game-server.example/BRAINNESS/aggiornapartita.php";
+        string url = "https://game-server.example/BRAINNESS/aggiornapartita.php";
         string datisend = string.Empty;
         for (int i = 0; i < dati.Count; i++)
         {

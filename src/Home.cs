@@ -92,12 +92,12 @@ public class Home : MonoBehaviour {
         }else if(lang == "French"){
             playtxt.text = "JOUER";
             playonlinetxt.text = "JOUER ONLINE";
-            trainingtxt.text = "FORMACION";
+            trainingtxt.text = "FORMATION";
             markettxt.text = "SHOP";
             leadertxt.text = "Classifie";
             setuser1txt.text = "Username:";
             loadtxt.text = "Chargement...";
-            setttxt.text = "CONFIGURACION";
+            setttxt.text = "PARAMETRES";
         }else if(lang == "Spanish"){
             playtxt.text = "JUGAR";
             playonlinetxt.text = "JUGAR ONLINE";
@@ -178,7 +178,7 @@ public class Home : MonoBehaviour {
         username.text = (user).ToString();
         InvokeRepeating("loaduserdata", 0f, 20.0f);
 
-        string url = "http://game-server.example/BRAINNESS/getclassifica.php";
+        string url = "https://game-server.example/BRAINNESS/getclassifica.php";
         WWWForm form = new WWWForm();
         form.AddField("id", PlayerPrefs.GetString("id"));
         WWW www = new WWW(url, form);
@@ -233,13 +233,13 @@ public class Home : MonoBehaviour {
             GameObject.Destroy(child.gameObject);
         }
 
-        string url = "http://game-server.example/BRAINNESS/getuserdata.php";
+        string url = "https://game-server.example/BRAINNESS/getuserdata.php";
         Debug.Log("ID " + PlayerPrefs.GetString("id"));
         WWWForm form = new WWWForm();
         form.AddField("id", PlayerPrefs.GetString("id"));
         form.AddField("pass", PlayerPrefs.GetString("pass"));
         WWW www = new WWW(url, form);
-        string url2 = "http://game-server.example/BRAINNESS/getpartitefinite.php";
+        string url2 = "https://game-server.example/BRAINNESS/getpartitefinite.php";
         WWWForm form2 = new WWWForm();
         form2.AddField("id", PlayerPrefs.GetString("id"));
         WWW www2 = new WWW(url2, form2);
@@ -405,7 +405,7 @@ public class Home : MonoBehaviour {
                 }
             }
         }
-        string url2 = "http://game-server.example/BRAINNESS/getpartiteincorso.php";
+        string url2 = "https://game-server.example/BRAINNESS/getpartiteincorso.php";
         WWWForm form2 = new WWWForm();
         form2.AddField("id", PlayerPrefs.GetString("id"));
         WWW www2 = new WWW(url2, form2);
@@ -595,7 +595,7 @@ public class Home : MonoBehaviour {
 
     public void updateavatar(string avatnum)
     {
-        string url2 = "http://game-server.example/BRAINNESS/updateuseravatar.php";
+        string url2 = "https://game-server.example/BRAINNESS/updateuseravatar.php";
         WWWForm form2 = new WWWForm();
         form2.AddField("id", id);
         form2.AddField("avatar", avatnum);
@@ -658,7 +658,7 @@ public class Home : MonoBehaviour {
         CancelInvoke("waitgamefunc");
         cancelb.interactable = false;
         skipb.GetComponent<Button>().interactable = true;
-        string url = "http://game-server.example/BRAINNESS/trovapartita.php";
+        string url = "https://game-server.example/BRAINNESS/trovapartita.php";
         WWWForm form = new WWWForm();
         form.AddField("id", id);
         form.AddField("user", user);
@@ -780,6 +780,7 @@ public class Home : MonoBehaviour {
         else
         {
             Debug.Log("WWW Error: " + www.error);
+            waitgame.SetActive(false);
         }
     }
     public void waitstart()
@@ -823,7 +824,7 @@ public class Home : MonoBehaviour {
     {
         skipgamearray.Clear();
         skipb.GetComponent<Button>().interactable = false;
-        string url = "http://game-server.example/BRAINNESS/creapartita.php";
+        string url = "https://game-server.example/BRAINNESS/creapartita.php";
         WWWForm form = new WWWForm();
         form.AddField("id", id);
         form.AddField("user", user);
@@ -1015,12 +1016,13 @@ public class Home : MonoBehaviour {
         else
         {
             Debug.Log("WWW Error: " + www.error);
+            waitgame.SetActive(false);
         }
     }
 
     public void updatedata()
     {
-        string url2 = "http://game-server.example/BRAINNESS/updateuserdata.php";
+        string url2 = "https://game-server.example/BRAINNESS/updateuserdata.php";
         WWWForm form2 = new WWWForm();
         form2.AddField("id", id);
         form2.AddField("punti", punti.text);
@@ -1101,7 +1103,7 @@ public class Home : MonoBehaviour {
     {
         PlayerPrefs.SetString("monete", monete.text);
         updatedata();
-        string url = "http://game-server.example/BRAINNESS/updatedaily.php";
+        string url = "https://game-server.example/BRAINNESS/updatedaily.php";
         WWWForm form = new WWWForm();
         form.AddField("id", (id).ToString());
         WWW www = new WWW(url, form);
@@ -1229,7 +1231,7 @@ public class Home : MonoBehaviour {
         {
             pop.Play();
         }
-        string url3 = "http://game-server.example/BRAINNESS/updateusersett.php";
+        string url3 = "https://game-server.example/BRAINNESS/updateusersett.php";
 
         WWWForm form3 = new WWWForm();
         Debug.Log(suser.text + " - " + suser2.text + " - " + semail.text + " - " + semail2.text);

@@ -101,7 +101,7 @@ public class IAP : MonoBehaviour, IStoreListener
 
 	public void updatedata()
 	{
-		string addUserURL = "http://game-server.example/BRAINNESS/updategems.php";
+		string addUserURL = "https://game-server.example/BRAINNESS/updategems.php";
 
 		WWWForm form = new WWWForm();
 		form.AddField("id", PlayerPrefs.GetString ("id"));

@@ -131,7 +131,7 @@ public class Login : MonoBehaviour {
 
 	void checkversion()
 	{
-		string addUserURL = "http://game-server.example/BRAINNESS/checkversion.php";
+		string addUserURL = "https://game-server.example/BRAINNESS/checkversion.php";
 		WWWForm form = new WWWForm();
 		form.AddField("version", "2.0");
 		WWW www = new WWW (addUserURL, form);
@@ -168,7 +168,7 @@ public class Login : MonoBehaviour {
 	{
 		if (PlayerPrefs.HasKey ("id") && PlayerPrefs.HasKey ("user") && PlayerPrefs.HasKey ("pass")) 
 		{
-			string addUserURL = "http://game-server.example/BRAINNESS/checkuser.php";
+			string addUserURL = "https://game-server.example/BRAINNESS/checkuser.php";
 			Debug.Log ("ID " + PlayerPrefs.GetString ("id"));
 
 			WWWForm form = new WWWForm();
@@ -200,7 +200,7 @@ public class Login : MonoBehaviour {
 
 	public void recoveruser()
 	{
-		string addUserURL = "http://game-server.example/BRAINNESS/recoveruser.php";
+		string addUserURL = "https://game-server.example/BRAINNESS/recoveruser.php";
 		load2.SetActive (true);
 		Debug.Log (nicknamerec.text.ToUpper ());
 		if (nicknamerec.text != string.Empty && passrec.text != string.Empty) {
@@ -236,7 +236,7 @@ public class Login : MonoBehaviour {
 	
 	public void adduser()
 	{
-		string addUserURL = "http://game-server.example/BRAINNESS/adduser.php";
+		string addUserURL = "https://game-server.example/BRAINNESS/adduser.php";
 		Debug.Log (nickname.text);
 		if (nickname.text != string.Empty && email.text != string.Empty) 
 		{
@@ -352,7 +352,7 @@ public class Login : MonoBehaviour {
 		sendcodeb.GetComponentInChildren<Button> ().enabled = false;
 		passrec.text = string.Empty;
 		info.text = recinfotxt.ToString ();
-		string addUserURL = "http://game-server.example/BRAINNESS/sendcode.php";
+		string addUserURL = "https://game-server.example/BRAINNESS/sendcode.php";
 		Debug.Log (emailrec.text);
 		if (emailrec.text != string.Empty) 
 		{

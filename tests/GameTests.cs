@@ -221,11 +221,13 @@ public class GameTests
             Tap(p, System.Array.IndexOf(cards, pair));
             Tap(p, System.Array.LastIndexOf(cards, pair));
         }
+        p.Do("show");
+        Assert.Equal("button 1 cannot be tapped", p.Do("tap 1"));
         Assert.Equal(300, Punti());
         p.Do("wait 1");
         Assert.NotSame(board, Tiles()[0].gameObject);
         Assert.Equal(6, Tiles().Length);
-        GameOver(p, "3", "0");
+        GameOver(p, "3", "1");
     }
 
     [Fact]

@@ -122,6 +122,20 @@ public class HomeTests
     }
 
     [Fact]
+    public void AFailedSearchOrMatchCreationClosesTheWaitingPanel()
+    {
+        Play p = new Play();
+        p.Register("ANNA");
+        p.Do("press PlayClick", "wait 5");
+        GameServer.Reset();
+        p.Do("wait 3");
+        Assert.Equal("Home", Engine.scene);
+        Assert.False(Active("waitgame"));
+        p.Do("press PlayClick", "wait 5");
+        Assert.False(Active("waitgame"));
+    }
+
+    [Fact]
     public void SettingsSaveTheNameUnlessTakenAndToggleMusicAndSound()
     {
         Play p = new Play();
