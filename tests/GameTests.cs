@@ -35,9 +35,9 @@ public class GameTests
         return Play.O("Panel").transform.Cast<Transform>().ToArray();
     }
 
-    static void Tap(Play p, int tile)
+    static string Tap(Play p, int tile)
     {
-        p.Do("show", "tap " + (tile + 1));
+        return p.Do("show", "tap " + (tile + 1));
     }
 
     // Waits for the game over panel; its counts; the score on the server as this user's match.
@@ -221,8 +221,7 @@ public class GameTests
             Tap(p, System.Array.IndexOf(cards, pair));
             Tap(p, System.Array.LastIndexOf(cards, pair));
         }
-        p.Do("show");
-        Assert.Equal("button 1 cannot be tapped", p.Do("tap 1"));
+        Assert.Equal("button 1 cannot be tapped", Tap(p, 0));
         Assert.Equal(300, Punti());
         p.Do("wait 1");
         Assert.NotSame(board, Tiles()[0].gameObject);
