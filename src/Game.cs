@@ -207,7 +207,7 @@ public class Game : MonoBehaviour {
 				} while (randomnum3 == 4 && randomnum2 == 0);
 				} while (randomnum3 == 4 && (randomnum % randomnum2) != 0);
 			} while (randomnum3 == 2 && (randomnum - randomnum2) < 0);
-			Debug.Log ((randomnum.ToString () + ' ' + randomnum2.ToString () + ' ' + randomnum3.ToString ()));
+			Debug.Log (randomnum.ToString () + ' ' + randomnum2.ToString () + ' ' + randomnum3.ToString ());
 			dati.Add(randomnum.ToString() + '!' + randomnum2.ToString()  + '!' + randomnum3.ToString());
 			if (randomnum3 == 1){
 				n1.GetComponent<Text>().text = randomnum + " + " + randomnum2 + " =";
@@ -245,7 +245,7 @@ public class Game : MonoBehaviour {
 			randomnum = int.Parse(dati3[0]);
 			randomnum2 = int.Parse(dati3[1]);
 			randomnum3 = int.Parse(dati3[2]);
-			Debug.Log ((randomnum.ToString () + ' ' + randomnum2.ToString () + ' ' + randomnum3.ToString ()));
+			Debug.Log (randomnum.ToString () + ' ' + randomnum2.ToString () + ' ' + randomnum3.ToString ());
 			if (randomnum3 == 1){
 				n1.GetComponent<Text>().text = randomnum + " + " + randomnum2 + " =";
 				calculationtxt.Add(n1.GetComponent<Text>().text);
@@ -358,18 +358,18 @@ public class Game : MonoBehaviour {
 		for(int i = 0; i < dati.Count; i++){
 			dati2 += dati[i] + ';';
 		}
-		Debug.Log (dati2.ToString ());
-		form.AddField("idpartita", idpartita.ToString());
-		form.AddField("server", server.ToString());
-		form.AddField("punteggio", puntitot.text.ToString());
-		form.AddField("dati", dati2.ToString());
+		Debug.Log (dati2);
+		form.AddField("idpartita", idpartita);
+		form.AddField("server", server);
+		form.AddField("punteggio", puntitot.text);
+		form.AddField("dati", dati2);
 		form.AddField("id",id);
 		form.AddField("user",user);
 		form.AddField("avatar",avat);
 		if (server == "0") {
-			if (int.Parse (punteggiouser) > int.Parse (puntitot.text.ToString ())) {
+			if (int.Parse (punteggiouser) > int.Parse (puntitot.text)) {
 				form.AddField ("vincitore", user1);
-			} else if (int.Parse (punteggiouser) < int.Parse (puntitot.text.ToString ())) {
+			} else if (int.Parse (punteggiouser) < int.Parse (puntitot.text)) {
 				form.AddField ("vincitore", id);
 			} else {
 				form.AddField ("vincitore", "PAREGGIO");
@@ -490,7 +490,7 @@ public class Game : MonoBehaviour {
 		}
 		if (res.text != string.Empty) {
 			if (int.Parse (res.text) == calculation [k]) {
-				oldcalc.text = calculationtxt [k].ToString ();
+				oldcalc.text = calculationtxt [k];
 				oldres.text = calculation [k].ToString ();
 				oldres.color = Color.green;
 				oldcalc.color = Color.green;
@@ -502,12 +502,12 @@ public class Game : MonoBehaviour {
 				if (giusto == prevgiusto) {
 					moltiplier = moltiplier + 1;
 					prevgiusto = prevgiusto + 5;
-					multip.text = (moltiplier + "x").ToString ();
+					multip.text = moltiplier + "x";
 					pointg.text = (100*moltiplier).ToString();
 				}
 				addcalc (1);
 			} else {
-				oldcalc.text = calculationtxt [k].ToString ();
+				oldcalc.text = calculationtxt [k];
 				oldres.text = res.text;
 				oldres.color = Color.red;
 				oldcalc.color = Color.red;
@@ -520,7 +520,7 @@ public class Game : MonoBehaviour {
 					punti.text = "0";
 				}
 				moltiplier = 1;
-				multip.text = (moltiplier + "x").ToString ();
+				multip.text = moltiplier + "x";
 				sbagliato = sbagliato + 1;
 				pointg.text = (100*moltiplier).ToString();
 				addcalc (1);

@@ -235,7 +235,7 @@ public class GameColor : MonoBehaviour {
         {
             Debug.Log(num1.ToString());
 
-            GameObject s = Instantiate(color) as GameObject;
+            GameObject s = Instantiate(color);
             s.transform.SetParent(panel.transform, false);
 
             if (i == casuale)
@@ -320,7 +320,7 @@ public class GameColor : MonoBehaviour {
 
     private void addcalc2(string data){
 		
-		Debug.Log (data.ToString());
+		Debug.Log (data);
 		
 		string[] fullstring = data.Split (';');
 		string[] nums = fullstring[0].Split('!');
@@ -392,20 +392,20 @@ public class GameColor : MonoBehaviour {
 		for (int i = 0; i < dati.Count; i++) {
 			datiufull = datiufull + dati [i] + ";";
 		}
-		Debug.Log(datiufull.ToString());
+		Debug.Log(datiufull);
 		WWWForm form;
 		form = new WWWForm();
-		form.AddField("idpartita", idpartita.ToString());
-		form.AddField("server", server.ToString());
-		form.AddField("punteggio", puntitot.text.ToString());
-		form.AddField("dati", datiufull.ToString());
+		form.AddField("idpartita", idpartita);
+		form.AddField("server", server);
+		form.AddField("punteggio", puntitot.text);
+		form.AddField("dati", datiufull);
 		form.AddField ("id", id);
 		form.AddField ("user", user);
 		form.AddField ("avatar", avat);
 		if (server == "0") {
-			if (int.Parse (punteggiouser) > int.Parse (puntitot.text.ToString ())) {
+			if (int.Parse (punteggiouser) > int.Parse (puntitot.text)) {
 				form.AddField ("vincitore", user1);
-			} else if (int.Parse (punteggiouser) < int.Parse (puntitot.text.ToString ())) {
+			} else if (int.Parse (punteggiouser) < int.Parse (puntitot.text)) {
 				form.AddField ("vincitore", id);
 			} else {
 				form.AddField ("vincitore", "PAREGGIO");

@@ -220,7 +220,7 @@ public class GameMaxNumber : MonoBehaviour {
 
             numlist.Add(num1);
 
-            GameObject number = Instantiate(maxnum) as GameObject;
+            GameObject number = Instantiate(maxnum);
             number.transform.SetParent(panel.transform, false);
 
             number.GetComponentInChildren<Text>().text = num1.ToString();
@@ -315,7 +315,7 @@ public class GameMaxNumber : MonoBehaviour {
 
     private void addcalc2(string data){
 		
-		Debug.Log (data.ToString());
+		Debug.Log (data);
 		
 		string[] fullstring = data.Split (';');
 		string[] nums = fullstring[0].Split('!');
@@ -387,20 +387,20 @@ public class GameMaxNumber : MonoBehaviour {
 		for (int i = 0; i < dati.Count; i++) {
 			datiufull = datiufull + dati [i] + ";";
 		}
-		Debug.Log(datiufull.ToString());
+		Debug.Log(datiufull);
 		WWWForm form;
 		form = new WWWForm();
-		form.AddField("idpartita", idpartita.ToString());
-		form.AddField("server", server.ToString());
-		form.AddField("punteggio", puntitot.text.ToString());
-		form.AddField("dati", datiufull.ToString());
+		form.AddField("idpartita", idpartita);
+		form.AddField("server", server);
+		form.AddField("punteggio", puntitot.text);
+		form.AddField("dati", datiufull);
 		form.AddField ("id", id);
 		form.AddField ("user", user);
 		form.AddField ("avatar", avat);
 		if (server == "0") {
-			if (int.Parse (punteggiouser) > int.Parse (puntitot.text.ToString ())) {
+			if (int.Parse (punteggiouser) > int.Parse (puntitot.text)) {
 				form.AddField ("vincitore", user1);
-			} else if (int.Parse (punteggiouser) < int.Parse (puntitot.text.ToString ())) {
+			} else if (int.Parse (punteggiouser) < int.Parse (puntitot.text)) {
 				form.AddField ("vincitore", id);
 			} else {
 				form.AddField ("vincitore", "PAREGGIO");

@@ -239,7 +239,7 @@ public class GameMemory : MonoBehaviour
 
             numarray.Add(num1);
             Debug.Log(num1.ToString());
-            GameObject child = Instantiate(card) as GameObject;
+            GameObject child = Instantiate(card);
             child.transform.SetParent(panel.transform, false);
             
             if(turn > 6)
@@ -310,7 +310,7 @@ public class GameMemory : MonoBehaviour
                     {
                         moltiplier = moltiplier + 1;
                         prevgiusto = prevgiusto + 5;
-                        multip.text = (moltiplier + "x").ToString();
+                        multip.text = moltiplier + "x";
                         pointg.text = (100 * moltiplier).ToString();
                     }
                     
@@ -395,7 +395,7 @@ public class GameMemory : MonoBehaviour
 
     private void addcalc2(string data)
 	{
-		Debug.Log (data.ToString ());
+		Debug.Log (data);
 		string[] dati1 = data.Split (';');
 		string[] calc = dati1[0].Split ('!');
 		int num1 = int.Parse (calc [0]);
@@ -469,19 +469,19 @@ public class GameMemory : MonoBehaviour
 		for (int i = 0; i < dati.Count; i++) {
 			numeri = numeri + dati [i] + ";";
 		}
-		Debug.Log (numeri.ToString ());
+		Debug.Log (numeri);
 		WWWForm form = new WWWForm ();
-		form.AddField ("idpartita", idpartita.ToString ());
-		form.AddField ("server", server.ToString ());
-		form.AddField ("punteggio", puntitot.text.ToString());
-		form.AddField ("dati", numeri.ToString ());
+		form.AddField ("idpartita", idpartita);
+		form.AddField ("server", server);
+		form.AddField ("punteggio", puntitot.text);
+		form.AddField ("dati", numeri);
 		form.AddField ("id", id);
 		form.AddField ("user", user);
 		form.AddField ("avatar", avat);
 		if (server == "0") {
-			if (int.Parse (punteggiouser) > int.Parse (puntitot.text.ToString ())) {
+			if (int.Parse (punteggiouser) > int.Parse (puntitot.text)) {
 				form.AddField ("vincitore", user1);
-			} else if (int.Parse (punteggiouser) < int.Parse (puntitot.text.ToString ())) {
+			} else if (int.Parse (punteggiouser) < int.Parse (puntitot.text)) {
 				form.AddField ("vincitore", id);
 			} else {
 				form.AddField ("vincitore", "PAREGGIO");

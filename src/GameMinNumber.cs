@@ -203,7 +203,7 @@ public class GameMinNumber : MonoBehaviour
 
 	private void addcalc2(string data)
 	{
-		Debug.Log (data.ToString ());
+		Debug.Log (data);
 		string[] dati1 = data.Split (';');
 		string[] calc = dati1[0].Split ('!');
 		int num1 = int.Parse (calc [0]);
@@ -277,19 +277,19 @@ public class GameMinNumber : MonoBehaviour
 		for (int i = 0; i < dati.Count; i++) {
 			numeri = numeri + dati [i] + ";";
 		}
-		Debug.Log (numeri.ToString ());
+		Debug.Log (numeri);
 		WWWForm form = new WWWForm ();
-		form.AddField ("idpartita", idpartita.ToString ());
-		form.AddField ("server", server.ToString ());
-		form.AddField ("punteggio", puntitot.text.ToString());
-		form.AddField ("dati", numeri.ToString ());
+		form.AddField ("idpartita", idpartita);
+		form.AddField ("server", server);
+		form.AddField ("punteggio", puntitot.text);
+		form.AddField ("dati", numeri);
 		form.AddField ("id", id);
 		form.AddField ("user", user);
 		form.AddField ("avatar", avat);
 		if (server == "0") {
-			if (int.Parse (punteggiouser) > int.Parse (puntitot.text.ToString ())) {
+			if (int.Parse (punteggiouser) > int.Parse (puntitot.text)) {
 				form.AddField ("vincitore", user1);
-			} else if (int.Parse (punteggiouser) < int.Parse (puntitot.text.ToString ())) {
+			} else if (int.Parse (punteggiouser) < int.Parse (puntitot.text)) {
 				form.AddField ("vincitore", id);
 			} else {
 				form.AddField ("vincitore", "PAREGGIO");
@@ -368,7 +368,7 @@ public class GameMinNumber : MonoBehaviour
 				if (giusto == prevgiusto) {
 					moltiplier = moltiplier + 1;
 					prevgiusto = prevgiusto + 5;
-					multip.text = (moltiplier + "x").ToString ();
+					multip.text = moltiplier + "x";
 					pointg.text = (100 * moltiplier).ToString ();
 				}
 				if (int.Parse(oldnum.text) - int.Parse(minusnum.text.Substring(2)) < 0)
@@ -389,7 +389,7 @@ public class GameMinNumber : MonoBehaviour
 				}
 
 				moltiplier = 1;
-				multip.text = (moltiplier + "x").ToString ();
+				multip.text = moltiplier + "x";
 				sbagliato = sbagliato + 1;
 				pointg.text = (100 * moltiplier).ToString ();
 			}

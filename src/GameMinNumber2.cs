@@ -267,7 +267,7 @@ public class GameMinNumber2 : MonoBehaviour
             {
                 moltiplier = moltiplier + 1;
                 prevgiusto = prevgiusto + 5;
-                multip.text = (moltiplier + "x").ToString();
+                multip.text = moltiplier + "x";
                 pointg.text = (100 * moltiplier).ToString();
             }
         }
@@ -285,7 +285,7 @@ public class GameMinNumber2 : MonoBehaviour
                 punti.text = "0";
             }
             moltiplier = 1;
-            multip.text = (moltiplier + "x").ToString();
+            multip.text = moltiplier + "x";
             sbagliato = sbagliato + 1;
             pointg.text = (100 * moltiplier).ToString();
             addcalc();
@@ -294,7 +294,7 @@ public class GameMinNumber2 : MonoBehaviour
 
     void addcalc2(string data)
     {
-        Debug.Log(data.ToString());
+        Debug.Log(data);
 
         string[] separeted = data.Split(';');
 
@@ -386,22 +386,22 @@ public class GameMinNumber2 : MonoBehaviour
         {
             datisend = datisend + dati[i] + ";";
         }
-        Debug.Log(datisend.ToString());
+        Debug.Log(datisend);
         WWWForm form = new WWWForm();
-        form.AddField("idpartita", idpartita.ToString());
-        form.AddField("server", server.ToString());
-        form.AddField("punteggio", puntitot.text.ToString());
-        form.AddField("dati", datisend.ToString());
+        form.AddField("idpartita", idpartita);
+        form.AddField("server", server);
+        form.AddField("punteggio", puntitot.text);
+        form.AddField("dati", datisend);
         form.AddField("id", id);
         form.AddField("user", user);
         form.AddField("avatar", avat);
         if(server == "0")
         {
-            if(int.Parse(punteggiouser) > int.Parse(puntitot.text.ToString()))
+            if(int.Parse(punteggiouser) > int.Parse(puntitot.text))
             {
                 form.AddField("vincitore", user1);
             }
-            else if(int.Parse(punteggiouser) < int.Parse(puntitot.text.ToString()))
+            else if(int.Parse(punteggiouser) < int.Parse(puntitot.text))
             {
                 form.AddField("vincitore", id);
             }

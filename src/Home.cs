@@ -175,7 +175,7 @@ public class Home : MonoBehaviour {
         PlayerPrefs.DeleteKey("user1");
 
 
-        username.text = (user).ToString();
+        username.text = user;
         InvokeRepeating("loaduserdata", 0f, 20.0f);
 
         string url = "https://game-server.example/BRAINNESS/getclassifica.php";
@@ -213,14 +213,14 @@ public class Home : MonoBehaviour {
         float scalex = UnityEngine.Random.Range(0.5f, 1.5f) + 0.5f;
         if (cont == 0)
         {
-            GameObject box = Instantiate(specialcloud) as GameObject;
+            GameObject box = Instantiate(specialcloud);
             box.transform.SetParent(specialcloudpanel.transform, false);
             box.transform.localPosition = new Vector3(-1000, UnityEngine.Random.Range(-500, 500), 0);
             box.transform.localScale = Vector3.one * scalex;
         }
         else
         {
-            GameObject box = Instantiate(specialcloud2) as GameObject;
+            GameObject box = Instantiate(specialcloud2);
             box.transform.SetParent(specialcloudpanel.transform, false);
             box.transform.localPosition = new Vector3(1000, UnityEngine.Random.Range(-500, 500), 0);
             box.transform.localScale = Vector3.one * scalex;
@@ -259,7 +259,7 @@ public class Home : MonoBehaviour {
             {
                 string[] splitted = splittedn[i].Split(',');
 
-                GameObject gl = Instantiate(gameuserlist) as GameObject;
+                GameObject gl = Instantiate(gameuserlist);
                 gl.transform.SetParent(panelgamelistincorso.transform, false);
                 Component[] texts1 = gl.GetComponentsInChildren<Text>();
 
@@ -267,27 +267,27 @@ public class Home : MonoBehaviour {
                 {
                     if (t.name == "User1")
                     {
-                        t.text = (splitted[0]).ToString();
+                        t.text = splitted[0];
                     }
                     else if (t.name == "User2")
                     {
-                        t.text = ("--");
+                        t.text = "--";
                     }
                     else if (t.name == "Puntiuser1")
                     {
-                        t.text = (splitted[3]).ToString();
+                        t.text = splitted[3];
                     }
                     else if (t.name == "Puntiuser2")
                     {
-                        t.text = ("--");
+                        t.text = "--";
                     }
                     else if (t.name == "puntip")
                     {
-                        t.text = ("--");
+                        t.text = "--";
                     }
                     else if (t.name == "coinp")
                     {
-                        t.text = ("--");
+                        t.text = "--";
                     }
                 }
                 Component[] images1 = gl.GetComponentsInChildren<Image>();
@@ -323,10 +323,10 @@ public class Home : MonoBehaviour {
             {
                 string[] splitted = splittedn[i].Split(',');
 
-                GameObject gl = Instantiate(gameuserlist) as GameObject;
+                GameObject gl = Instantiate(gameuserlist);
                 gl.transform.SetParent(panelgamelistincorso.transform, false);
                 Component[] texts1 = gl.GetComponentsInChildren<Text>();
-                if (id.ToString() == splitted[10])
+                if (id == splitted[10])
                 {
                     gl.GetComponentInChildren<Image>().sprite = btngreen;
                 }
@@ -338,23 +338,23 @@ public class Home : MonoBehaviour {
                 {
                     if (t.name == "User1")
                     {
-                        t.text = (splitted[0]).ToString();
+                        t.text = splitted[0];
                     }
                     else if (t.name == "User2")
                     {
-                        t.text = (splitted[5]).ToString();
+                        t.text = splitted[5];
                     }
                     else if (t.name == "Puntiuser1")
                     {
-                        t.text = (splitted[3]).ToString();
+                        t.text = splitted[3];
                     }
                     else if (t.name == "Puntiuser2")
                     {
-                        t.text = (splitted[8]).ToString();
+                        t.text = splitted[8];
                     }
                     else if (t.name == "puntip")
                     {
-                        if (id.ToString() == splitted[10])
+                        if (id == splitted[10])
                         {
                             t.text = "+30";
                         }
@@ -365,7 +365,7 @@ public class Home : MonoBehaviour {
                     }
                     else if (t.name == "coinp")
                     {
-                        if (id.ToString() == splitted[10])
+                        if (id == splitted[10])
                         {
                             t.text = "+50";
                         }
@@ -421,18 +421,18 @@ public class Home : MonoBehaviour {
         string[] splitted = www.text.Split(',');
         if (splitted[0] == "OK")
         {
-            email = (splitted[1]).ToString();
-            punti.text = (splitted[2]).ToString();
-            monete.text = (splitted[3]).ToString();
-            gemme.text = (splitted[4]).ToString();
-            cuori.text = (splitted[5]).ToString();
-            key.text = (splitted[6]).ToString();
-            traininglockarray = ((splitted[7]).ToString()).Split('#');
+            email = splitted[1];
+            punti.text = splitted[2];
+            monete.text = splitted[3];
+            gemme.text = splitted[4];
+            cuori.text = splitted[5];
+            key.text = splitted[6];
+            traininglockarray = splitted[7].Split('#');
             level.text = (int.Parse(punti.text) / 1000 + 1).ToString();
-            PlayerPrefs.SetString("punti", (splitted[2]).ToString());
-            PlayerPrefs.SetString("monete", (splitted[3]).ToString());
-            PlayerPrefs.SetString("gemme", (splitted[4]).ToString());
-            PlayerPrefs.SetString("cuori", (splitted[5]).ToString());
+            PlayerPrefs.SetString("punti", splitted[2]);
+            PlayerPrefs.SetString("monete", splitted[3]);
+            PlayerPrefs.SetString("gemme", splitted[4]);
+            PlayerPrefs.SetString("cuori", splitted[5]);
             removeload();
             
         }
@@ -466,19 +466,19 @@ public class Home : MonoBehaviour {
             for (int it = 0; it < splitted1.Length - 1; it++)
             {
                 string[] splitted = splitted1[it].Split(',');
-                Debug.Log((splitted[0]).ToString() + " - " + (splitted[1]).ToString() + " - " + (splitted[2]).ToString());
-                GameObject gl = Instantiate(userleader) as GameObject;
+                Debug.Log(splitted[0] + " - " + splitted[1] + " - " + splitted[2]);
+                GameObject gl = Instantiate(userleader);
                 gl.transform.SetParent(panelleader.transform, false);
                 Component[] texts = gl.GetComponentsInChildren<Text>();
                 Image[] images = gl.GetComponentsInChildren<Image>();
-                if ((splitted[2]).ToString() != string.Empty)
+                if (splitted[2] != string.Empty)
                 {
                     foreach (Image c in images)
                     {
 
                         if (c.name == "img")
                         {
-                            c.sprite = avatararray[int.Parse((splitted[2]).ToString())];
+                            c.sprite = avatararray[int.Parse(splitted[2])];
                         }
                         if (c.name == "medal")
                         {
@@ -504,20 +504,20 @@ public class Home : MonoBehaviour {
                     
                     if (c.name == "user")
                     {
-                        c.text = (splitted[0]).ToString();
+                        c.text = splitted[0];
                     }
                     else if (c.name == "punti")
                     {
-                        c.text = (splitted[1]).ToString();
+                        c.text = splitted[1];
                     }
                     else if (c.name == "pos")
                     {
-                        c.text = "#" + (i).ToString();
+                        c.text = "#" + i.ToString();
                     }
                     else if (c.name == "startxt")
                     {
-                        int startw = int.Parse((splitted[1]).ToString()) / 1000 + 1;
-                        c.text = (startw).ToString();
+                        int startw = int.Parse(splitted[1]) / 1000 + 1;
+                        c.text = startw.ToString();
                     }
                 }
                     
@@ -547,7 +547,7 @@ public class Home : MonoBehaviour {
         if (PlayerPrefs.HasKey("avat"))
         {
             avat = PlayerPrefs.GetString("avat");
-            avatarcont = int.Parse((avat).ToString());
+            avatarcont = int.Parse(avat);
         }
         avatar.sprite = avatararray[avatarcont];
     }
@@ -577,7 +577,7 @@ public class Home : MonoBehaviour {
 		if (nosoundint!=1) {
 			pop.Play ();
 		}
-    PlayerPrefs.SetString("avat", (avatarcont).ToString());
+    PlayerPrefs.SetString("avat", avatarcont.ToString());
         
         avatarpanel.SetActive(false);
         updateavatar(avatarcont.ToString());
@@ -692,42 +692,42 @@ public class Home : MonoBehaviour {
                 Debug.Log("TYPE" + type);
                 if (type == 1)
                 {
-                    gametxt.text = ("MATH");
+                    gametxt.text = "MATH";
                     gameload.sprite = traininglvlarray[0];
                 }
                 else if (type == 2)
                 {
-                    gametxt.text = ("MATH REVERSE");
+                    gametxt.text = "MATH REVERSE";
                     gameload.sprite = traininglvlarray[1];
                 }
                 else if (type == 3)
                 {
-                    gametxt.text = ("SUM ME UP");
+                    gametxt.text = "SUM ME UP";
                     gameload.sprite = traininglvlarray[2];
                 }
                 else if (type == 4)
                 {
-                    gametxt.text = ("SUBTRACT ME DOWN");
+                    gametxt.text = "SUBTRACT ME DOWN";
                     gameload.sprite = traininglvlarray[3];
                 }
                 else if (type == 5)
                 {
-                    gametxt.text = ("BIG PIECE");
+                    gametxt.text = "BIG PIECE";
                     gameload.sprite = traininglvlarray[4];
                 }
                 else if (type == 6)
                 {
-                    gametxt.text = ("LITTLE PIECE");
+                    gametxt.text = "LITTLE PIECE";
                     gameload.sprite = traininglvlarray[5];
                 }
                 else if (type == 7)
                 {
-                    gametxt.text = ("COLORS");
+                    gametxt.text = "COLORS";
                     gameload.sprite = traininglvlarray[6];
                 }
                 else if (type == 8)
                 {
-                    gametxt.text = ("MEMORY");
+                    gametxt.text = "MEMORY";
                     gameload.sprite = traininglvlarray[7];
                 }
                 Invoke("waitstart2", 3.0f);
@@ -768,11 +768,11 @@ public class Home : MonoBehaviour {
                     gameload.sprite = traininglvlarray[7];
                 }
                 Invoke("waitstart", 3.0f);
-                PlayerPrefs.SetString("idpartita", (splitted[1]).ToString());
-                PlayerPrefs.SetString("user1", (splitted[2]).ToString());
+                PlayerPrefs.SetString("idpartita", splitted[1]);
+                PlayerPrefs.SetString("user1", splitted[2]);
                 PlayerPrefs.SetString("server", "0");
-                PlayerPrefs.SetString("dati", (splitted[5]).ToString());
-                PlayerPrefs.SetString("punteggio1", (splitted[6]).ToString());
+                PlayerPrefs.SetString("dati", splitted[5]);
+                PlayerPrefs.SetString("punteggio1", splitted[6]);
             }
 
 
@@ -863,7 +863,7 @@ public class Home : MonoBehaviour {
             form.AddField("gioco", "MEMORY");
         }
         WWW www = new WWW(url, form);
-        StartCoroutine(creapartita(www, (gametxt.text).ToString()));
+        StartCoroutine(creapartita(www, gametxt.text));
     }
     public void skipgame()
     {
@@ -923,42 +923,42 @@ public class Home : MonoBehaviour {
         } while (skipgamearray.Contains(type));
         if (type == 1)
         {
-            gametxt.text = ("MATH");
+            gametxt.text = "MATH";
             gameload.sprite = traininglvlarray[0];
         }
         else if (type == 2)
         {
-            gametxt.text = ("MATH REVERSE");
+            gametxt.text = "MATH REVERSE";
             gameload.sprite = traininglvlarray[1];
         }
         else if (type == 3)
         {
-            gametxt.text = ("SUM ME UP");
+            gametxt.text = "SUM ME UP";
             gameload.sprite = traininglvlarray[2];
         }
         else if (type == 4)
         {
-            gametxt.text = ("SUBTRACT ME DOWN");
+            gametxt.text = "SUBTRACT ME DOWN";
             gameload.sprite = traininglvlarray[3];
         }
         else if (type == 5)
         {
-            gametxt.text = ("BIG PIECE");
+            gametxt.text = "BIG PIECE";
             gameload.sprite = traininglvlarray[4];
         }
         else if (type == 6)
         {
-            gametxt.text = ("LITTLE PIECE");
+            gametxt.text = "LITTLE PIECE";
             gameload.sprite = traininglvlarray[5];
         }
         else if (type == 7)
         {
-            gametxt.text = ("COLORS");
+            gametxt.text = "COLORS";
             gameload.sprite = traininglvlarray[6];
         }
         else if (type == 8)
         {
-            gametxt.text = ("MEMORY");
+            gametxt.text = "MEMORY";
             gameload.sprite = traininglvlarray[7];
         }
         Invoke("waitstart2", 3.0f);
@@ -975,7 +975,7 @@ public class Home : MonoBehaviour {
         if (splitted[0] == "OK")
         {
             Debug.Log(www.text);
-            PlayerPrefs.SetString("idpartita", (splitted[1]).ToString());
+            PlayerPrefs.SetString("idpartita", splitted[1]);
             PlayerPrefs.SetString("server", "1");
             skipgamearray.Clear();
             skipb.GetComponent<Button>().interactable = false;
@@ -1035,7 +1035,7 @@ public class Home : MonoBehaviour {
         {
             lockt = lockt + traininglockarray[it] + "#";
         }
-        form2.AddField("locked", (lockt).ToString().Substring(0, lockt.Length - 1));
+        form2.AddField("locked", lockt.Substring(0, lockt.Length - 1));
         WWW www2 = new WWW(url2, form2);
         StartCoroutine(updateuserdata(www2));
     }
@@ -1105,7 +1105,7 @@ public class Home : MonoBehaviour {
         updatedata();
         string url = "https://game-server.example/BRAINNESS/updatedaily.php";
         WWWForm form = new WWWForm();
-        form.AddField("id", (id).ToString());
+        form.AddField("id", id);
         WWW www = new WWW(url, form);
         StartCoroutine(updatedaily(www));
     }
@@ -1213,7 +1213,7 @@ public class Home : MonoBehaviour {
         marketkey.SetActive(false);
         leaderboards.SetActive(false);
         settings.SetActive(true);
-        Debug.Log((user).ToString() + " " + (email).ToString());
+        Debug.Log(user + " " + email);
         suser.text = user;
         semail.text = email;
     }
@@ -1235,25 +1235,25 @@ public class Home : MonoBehaviour {
 
         WWWForm form3 = new WWWForm();
         Debug.Log(suser.text + " - " + suser2.text + " - " + semail.text + " - " + semail2.text);
-        form3.AddField("id", (id).ToString());
+        form3.AddField("id", id);
         string userrestult = string.Empty;
         if (suser2.text != string.Empty)
         {
-            form3.AddField("user", (suser2.text).ToString().ToUpper());
-            userrestult = (suser2.text).ToString().ToUpper();
+            form3.AddField("user", suser2.text.ToUpper());
+            userrestult = suser2.text.ToUpper();
         }
         else
         {
-            form3.AddField("user", (suser.text).ToString().ToUpper());
-            userrestult = (suser.text).ToString().ToUpper();
+            form3.AddField("user", suser.text.ToUpper());
+            userrestult = suser.text.ToUpper();
         }
         if (semail2.text != string.Empty)
         {
-            form3.AddField("email", (semail2.text).ToString());
+            form3.AddField("email", semail2.text);
         }
         else
         {
-            form3.AddField("email", (semail.text).ToString());
+            form3.AddField("email", semail.text);
         }
         WWW www3 = new WWW(url3, form3);
         StartCoroutine(updateuserdatainfo(www3, userrestult));
@@ -1341,9 +1341,9 @@ public class Home : MonoBehaviour {
     }
     private void setlevelstring()
     {
-        titletraining.text = (trainingtxtarray[lvln]).ToString();
+        titletraining.text = trainingtxtarray[lvln];
         trainingimg.sprite = traininglvlarray[lvln];
-        keybuyn.text = (trainingunlockarray[lvln]).ToString();
+        keybuyn.text = trainingunlockarray[lvln].ToString();
         if (traininglockarray[lvln] == "1")
         {
             playtraining.SetActive(false);

@@ -260,9 +260,9 @@ public class Login : MonoBehaviour {
 
 		if (splitted[0] == "OK") 
 		{
-			PlayerPrefs.SetString("id", splitted[1].ToString());
-			PlayerPrefs.SetString("user", splitted[2].ToString());
-			PlayerPrefs.SetString("pass", splitted[3].ToString());
+			PlayerPrefs.SetString("id", splitted[1]);
+			PlayerPrefs.SetString("user", splitted[2]);
+			PlayerPrefs.SetString("pass", splitted[3]);
 
 			SceneManager.LoadScene("Login");
 		}
@@ -288,9 +288,9 @@ public class Login : MonoBehaviour {
 
 		if (splitted[0] == "OK") 
 		{
-			PlayerPrefs.SetString("id", splitted[1].ToString());
+			PlayerPrefs.SetString("id", splitted[1]);
 			PlayerPrefs.SetString("user", nickname.text.ToUpper());
-			PlayerPrefs.SetString("pass", splitted[2].ToString());
+			PlayerPrefs.SetString("pass", splitted[2]);
 
 			//passa nuova scena
 			SceneManager.LoadScene("Home");
@@ -351,7 +351,7 @@ public class Login : MonoBehaviour {
 	{
 		sendcodeb.GetComponentInChildren<Button> ().enabled = false;
 		passrec.text = string.Empty;
-		info.text = recinfotxt.ToString ();
+		info.text = recinfotxt;
 		string addUserURL = "https://game-server.example/BRAINNESS/sendcode.php";
 		Debug.Log (emailrec.text);
 		if (emailrec.text != string.Empty) 
@@ -378,7 +378,7 @@ public class Login : MonoBehaviour {
 		Debug.Log(www.text);
 		if (www.text == "OK")
 		{
-			info.text = recinfo2txt.ToString ();
+			info.text = recinfo2txt;
 		}
 		else
 		{

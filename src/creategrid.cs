@@ -95,9 +95,9 @@ public class creategrid : MonoBehaviour {
 
 		for (int i = 0; i < 81; i++) 
 		{
-			if (game [i].ToString () != "0") 
+			if (game [i] != "0") 
 			{
-				grid[i].GetComponent<Text>().text = game [i].ToString ();
+				grid[i].GetComponent<Text>().text = game [i];
 			} 
 			else 
 			{
@@ -285,9 +285,9 @@ public class creategrid : MonoBehaviour {
 
 		for (int i = 0; i < 81; i++) 
 		{
-			if (gamesol [i].ToString () == grid[i].GetComponent<Text>().text) 
+			if (gamesol [i] == grid[i].GetComponent<Text>().text) 
 			{
-				if(game [i].ToString ()=="0")
+				if(game [i]=="0")
 				{
 					grid[i].GetComponent<Text>().color = green;
 				}
