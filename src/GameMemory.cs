@@ -507,7 +507,7 @@ public class GameMemory : MonoBehaviour
 
 	/////
 
-	//Funzionalit√† ADS
+	//Funzionalità ADS
     public void confirmgameover()
 	{
         if (nosoundint != 1)

@@ -329,7 +329,7 @@ public class GameMinNumber : MonoBehaviour
 		currentnum.text = string.Empty;
 	}
 
-	//Funzionalit√† ADS
+	//Funzionalità ADS
 	public void confirmgameover()
 	{
 		if (nosoundint != 1) {
