@@ -388,17 +388,16 @@ public class GameColor : MonoBehaviour {
 
 	private void aggiornapartita() {
 		string url = "https://game-server.example/BRAINNESS/aggiornapartita.php";
-		string datiufull = string.Empty;
+		string datifull = string.Empty;
 		for (int i = 0; i < dati.Count; i++) {
-			datiufull = datiufull + dati [i] + ";";
+			datifull = datifull + dati [i] + ";";
 		}
-		Debug.Log(datiufull);
-		WWWForm form;
-		form = new WWWForm();
+		Debug.Log(datifull);
+		WWWForm form = new WWWForm();
 		form.AddField("idpartita", idpartita);
 		form.AddField("server", server);
 		form.AddField("punteggio", puntitot.text);
-		form.AddField("dati", datiufull);
+		form.AddField("dati", datifull);
 		form.AddField ("id", id);
 		form.AddField ("user", user);
 		form.AddField ("avatar", avat);

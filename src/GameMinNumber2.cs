@@ -298,13 +298,13 @@ public class GameMinNumber2 : MonoBehaviour
 
         string[] separeted = data.Split(';');
 
-        string[] cont = separeted[0].Split('!');
-        int primo = int.Parse(cont[0]);
-        int secon = int.Parse(cont[1]);
+        string[] nums = separeted[0].Split('!');
+        int primo = int.Parse(nums[0]);
+        int secondo = int.Parse(nums[1]);
 
         minusnum.text = "- " + primo.ToString();
-        oldnum.text = secon.ToString();
-        startnum = secon;
+        oldnum.text = secondo.ToString();
+        startnum = secondo;
     }
 
     void decreaseTime()

@@ -205,13 +205,13 @@ public class GameSumNumber : MonoBehaviour
 
         string[] separeted = data.Split(';');
 
-        string[] cont = separeted[0].Split('!');
-        int primo = int.Parse(cont[0]);
-        int secon = int.Parse(cont[1]);
+        string[] nums = separeted[0].Split('!');
+        int primo = int.Parse(nums[0]);
+        int secondo = int.Parse(nums[1]);
 
         plusnum.text = "+ " + primo.ToString();
-        oldnum.text = secon.ToString();
-        startnum = secon;
+        oldnum.text = secondo.ToString();
+        startnum = secondo;
     }
 
     void decreaseTime()

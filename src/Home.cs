@@ -209,21 +209,21 @@ public class Home : MonoBehaviour {
 
     void createspecialcloud()
     {
-        int cont = UnityEngine.Random.Range(0, 2);
-        float scalex = UnityEngine.Random.Range(0.5f, 1.5f) + 0.5f;
-        if (cont == 0)
+        int side = UnityEngine.Random.Range(0, 2);
+        float scale = UnityEngine.Random.Range(0.5f, 1.5f) + 0.5f;
+        if (side == 0)
         {
-            GameObject box = Instantiate(specialcloud);
-            box.transform.SetParent(specialcloudpanel.transform, false);
-            box.transform.localPosition = new Vector3(-1000, UnityEngine.Random.Range(-500, 500), 0);
-            box.transform.localScale = Vector3.one * scalex;
+            GameObject cloud = Instantiate(specialcloud);
+            cloud.transform.SetParent(specialcloudpanel.transform, false);
+            cloud.transform.localPosition = new Vector3(-1000, UnityEngine.Random.Range(-500, 500), 0);
+            cloud.transform.localScale = Vector3.one * scale;
         }
         else
         {
-            GameObject box = Instantiate(specialcloud2);
-            box.transform.SetParent(specialcloudpanel.transform, false);
-            box.transform.localPosition = new Vector3(1000, UnityEngine.Random.Range(-500, 500), 0);
-            box.transform.localScale = Vector3.one * scalex;
+            GameObject cloud = Instantiate(specialcloud2);
+            cloud.transform.SetParent(specialcloudpanel.transform, false);
+            cloud.transform.localPosition = new Vector3(1000, UnityEngine.Random.Range(-500, 500), 0);
+            cloud.transform.localScale = Vector3.one * scale;
         }
     }
     void loaduserdata()
@@ -1236,16 +1236,16 @@ public class Home : MonoBehaviour {
         WWWForm form3 = new WWWForm();
         Debug.Log(suser.text + " - " + suser2.text + " - " + semail.text + " - " + semail2.text);
         form3.AddField("id", id);
-        string userrestult = string.Empty;
+        string userresult = string.Empty;
         if (suser2.text != string.Empty)
         {
             form3.AddField("user", suser2.text.ToUpper());
-            userrestult = suser2.text.ToUpper();
+            userresult = suser2.text.ToUpper();
         }
         else
         {
             form3.AddField("user", suser.text.ToUpper());
-            userrestult = suser.text.ToUpper();
+            userresult = suser.text.ToUpper();
         }
         if (semail2.text != string.Empty)
         {
@@ -1256,7 +1256,7 @@ public class Home : MonoBehaviour {
             form3.AddField("email", semail.text);
         }
         WWW www3 = new WWW(url3, form3);
-        StartCoroutine(updateuserdatainfo(www3, userrestult));
+        StartCoroutine(updateuserdatainfo(www3, userresult));
     }
     IEnumerator updateuserdatainfo(WWW www2, string user)
     {

@@ -101,12 +101,12 @@ public class IAP : MonoBehaviour, IStoreListener
 
 	public void updatedata()
 	{
-		string addUserURL = "https://game-server.example/BRAINNESS/updategems.php";
+		string url = "https://game-server.example/BRAINNESS/updategems.php";
 
 		WWWForm form = new WWWForm();
 		form.AddField("id", PlayerPrefs.GetString ("id"));
 		form.AddField("gemme", gemme.text);
-		WWW www = new WWW(addUserURL, form);
+		WWW www = new WWW(url, form);
 		StartCoroutine(updateuserdata(www));
 	}
 

@@ -131,10 +131,10 @@ public class Login : MonoBehaviour {
 
 	void checkversion()
 	{
-		string addUserURL = "https://game-server.example/BRAINNESS/checkversion.php";
+		string url = "https://game-server.example/BRAINNESS/checkversion.php";
 		WWWForm form = new WWWForm();
 		form.AddField("version", "2.0");
-		WWW www = new WWW (addUserURL, form);
+		WWW www = new WWW (url, form);
 		StartCoroutine(checkversion2(www));
 	}
 
@@ -151,7 +151,7 @@ public class Login : MonoBehaviour {
 		else
 		{
 			// Show error message
-			Debug.Log("WWW Error: "+ www.error);			// Show error message
+			Debug.Log("WWW Error: "+ www.error);
 			if (www.text == "ERRVER")
 			{
 				Debug.Log ("Versione non corretta!");
@@ -168,13 +168,13 @@ public class Login : MonoBehaviour {
 	{
 		if (PlayerPrefs.HasKey ("id") && PlayerPrefs.HasKey ("user") && PlayerPrefs.HasKey ("pass")) 
 		{
-			string addUserURL = "https://game-server.example/BRAINNESS/checkuser.php";
+			string url = "https://game-server.example/BRAINNESS/checkuser.php";
 			Debug.Log ("ID " + PlayerPrefs.GetString ("id"));
 
 			WWWForm form = new WWWForm();
 			form.AddField("id", PlayerPrefs.GetString("id"));
 			form.AddField("pass", PlayerPrefs.GetString("pass"));
-			WWW www = new WWW(addUserURL, form);
+			WWW www = new WWW(url, form);
 			StartCoroutine(checkuser(www));
 		}
 		else
@@ -200,14 +200,14 @@ public class Login : MonoBehaviour {
 
 	public void recoveruser()
 	{
-		string addUserURL = "https://game-server.example/BRAINNESS/recoveruser.php";
+		string url = "https://game-server.example/BRAINNESS/recoveruser.php";
 		load2.SetActive (true);
 		Debug.Log (nicknamerec.text.ToUpper ());
 		if (nicknamerec.text != string.Empty && passrec.text != string.Empty) {
 			WWWForm form = new WWWForm ();
 			form.AddField ("user", nicknamerec.text.ToUpper ());
 			form.AddField ("pass", passrec.text);
-			WWW www = new WWW (addUserURL, form);
+			WWW www = new WWW (url, form);
 
 			panelrecover.SetActive (false);
 
@@ -299,7 +299,7 @@ public class Login : MonoBehaviour {
 		else
 		{
 			// Show error message
-			Debug.Log("WWW Error: "+ www.error);			// Show error message
+			Debug.Log("WWW Error: "+ www.error);
 
 			SceneManager.LoadScene("Login");
 		}
@@ -319,7 +319,7 @@ public class Login : MonoBehaviour {
 		else
 		{
 			// Show error message
-			Debug.Log("WWW Error: "+ www.error);			// Show error message
+			Debug.Log("WWW Error: "+ www.error);
 			if (www.text == "ERRPASS")
 			{
 				PlayerPrefs.DeleteAll ();
@@ -352,7 +352,7 @@ public class Login : MonoBehaviour {
 		sendcodeb.GetComponentInChildren<Button> ().enabled = false;
 		passrec.text = string.Empty;
 		info.text = recinfotxt;
-		string addUserURL = "https://game-server.example/BRAINNESS/sendcode.php";
+		string url = "https://game-server.example/BRAINNESS/sendcode.php";
 		Debug.Log (emailrec.text);
 		if (emailrec.text != string.Empty) 
 		{
@@ -360,7 +360,7 @@ public class Login : MonoBehaviour {
 
 			form.AddField("email", emailrec.text);
 
-			WWW www = new WWW(addUserURL, form);
+			WWW www = new WWW(url, form);
 
 			StartCoroutine(sendcode1(www));
 		}
